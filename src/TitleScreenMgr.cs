@@ -219,6 +219,7 @@ public class TitleScreenMgr : MonoBehaviour {
                 StartCoroutine(Op());
             }
         }
+        StartCoroutine(JisyaKoukoku());
     }
 
     /// <summary>
