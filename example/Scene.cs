@@ -94,6 +94,7 @@ public sealed class Scene : IDisposable
 		title.settingPanelPrefab = New("settingPanel", prefabs.transform, typeof(Image));
 		New("closeBtn", title.settingPanelPrefab.transform, typeof(Image), typeof(Button));
 		title.alphaFilter = Screen("alphaFilter", canvas, typeof(Image));
+		title.alphaFilter.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
 		title.alphaFilter.SetActive(false);
 		Fill(title, titleScreen.transform);
 
