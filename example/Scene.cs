@@ -161,7 +161,7 @@ public sealed class Scene : IDisposable
 		return All(canvas).FirstOrDefault(t => t.name == name && t.gameObject.activeInHierarchy)?.gameObject;
 	}
 
-	public T Component<T>() where T : class {
+	T Component<T>() where T : class {
 		return All(root.transform).Select(t => t.GetComponent<T>()).First(c => c != null);
 	}
 

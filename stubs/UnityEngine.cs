@@ -28,8 +28,9 @@ namespace UnityEngine
 			return component != null ? (T)(Object)copy.components[source.components.IndexOf(component)] : (T)(Object)copy;
 		}
 
+		/// <summary>Destroys a GameObject with its children at once.</summary>
 		public static void Destroy(Object obj) {
-			var gameObject = obj as GameObject ?? ((Component)obj).gameObject;
+			var gameObject = (GameObject)obj;
 			if (gameObject.activeInHierarchy) {
 				Host.Propagate(gameObject, false);
 			}

@@ -134,6 +134,8 @@ public class JobTests : Play
 	[Fact]
 	public void RetryReplaysTheStageFromAFreshStart() {
 		FirstLaunchToStage1();
+		Do("Stage1.OnClickhoutyou");
+		Talk();
 		Do("Stage1.OnClickShimi");
 		Talk();
 		Assert.Null(scene.Find("kuroshimi"));
