@@ -27,14 +27,15 @@ public class StageScreenMgr : MonoBehaviour {
 	Stage stage { get { return stages[stageNumber - 1]; } }
 
 	/// <summary>
-	/// Activates only the given stage, so its OnEnable resets it, and starts with an empty
-	/// inventory and no filter, end or clear screen.
+	/// Activates only the given stage at view 0, so its OnEnable resets it, and starts with an
+	/// empty inventory and no filter, end or clear screen.
 	/// </summary>
 	public void EnableStage(int stageNumber) {
 		this.stageNumber = stageNumber;
 		foreach (var s in stages) {
 			s.gameObject.SetActive(false);
 		}
+		stage.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 		stage.gameObject.SetActive(true);
 		items.Clear();
 		ShowItems();
@@ -120,10 +121,12 @@ public class StageScreenMgr : MonoBehaviour {
 	}
 
 	public void OnClickRetryBtn() {
+		App.instance.PlayBGM(App.instance.hanyouBGM);
 		titleScreenMgr.OnRetry(stageNumber);
 	}
 
 	public void OnClickTopBtn() {
+		App.instance.PlayBGM(App.instance.hanyouBGM);
 		titleScreenMgr.ToTopFromStage();
 	}
 }
