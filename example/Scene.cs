@@ -13,6 +13,7 @@ public sealed class Scene : IDisposable
 {
 	const float Width = 1080f, Height = 1920f;
 	static readonly string[] revealedOnly = { "hannnin", "ika", "panthu", "sword", "netyan", "haha", "tantei" };
+	static readonly string[] inViewOne = { "hannnin", "ika", "panthu", "akaoni", "aooni", "midorioni" };
 
 	readonly GameObject root = new GameObject("Scene");
 	readonly Transform canvas;
@@ -52,6 +53,9 @@ public sealed class Scene : IDisposable
 			foreach (var child in Children(field).Where(c => revealedOnly.Contains(c.name)).ToArray()) {
 				child.SetParent(stage.transform);
 				child.gameObject.SetActive(false);
+			}
+			foreach (var child in All(stage.transform).Where(c => inViewOne.Contains(c.name))) {
+				((RectTransform)child).anchoredPosition = new Vector2(Width, 0f);
 			}
 			stage.gameObject.SetActive(false);
 		}
@@ -194,8 +198,8 @@ public sealed class Scene : IDisposable
 
 	/// <summary>
 	/// The log, then every shown object to three levels below the canvas and every deeper one that
-	/// shows a text, a sprite or a button. Hidden: inactive, off screen, under a transparent canvas
-	/// group, or behind a later sibling that covers the screen with an opaque image.
+	/// shows a text, a sprite or a button. Hidden: inactive, off screen by its own position, under a
+	/// transparent canvas group, or behind a later sibling that covers the screen with an opaque image.
 	/// </summary>
 	string Show() {
 		var shown = new StringBuilder();
@@ -209,7 +213,7 @@ public sealed class Scene : IDisposable
 	void Show(Transform t, string path, int depth, float x, StringBuilder shown) {
 		var group = t.GetComponent<CanvasGroup>();
 		x += t.localPosition.x;
-		if (!t.gameObject.activeSelf || Math.Abs(x) >= Width || group != null && group.alpha <= 0f) {
+		if (!t.gameObject.activeSelf || group != null && group.alpha <= 0f) {
 			return;
 		}
 		var image = t.GetComponent<Image>();
@@ -219,7 +223,7 @@ public sealed class Scene : IDisposable
 		if (text != null && text.text != "") {
 			notes.Add("\"" + text.text + "\"");
 		}
-		if (image != null && image.sprite != null) {
+		if (image != null && image.sprite != null && image.color.a > 0f) {
 			notes.Add("[" + image.sprite.name + "]");
 		}
 		if (button != null) {
@@ -229,21 +233,21 @@ public sealed class Scene : IDisposable
 			notes.Add("alpha " + group.alpha);
 		}
 		var blank = image != null && image.color.a <= 0f || text != null && text.text == "";
-		if (depth > 0 && (notes.Count > 0 || depth <= 3 && !blank)) {
+		if (depth > 0 && Math.Abs(x) < Width && (notes.Count > 0 || depth <= 3 && !blank)) {
 			shown.AppendLine(path + (notes.Count > 0 ? " " + string.Join(" ", notes) : ""));
 		}
 		var children = Children(t).ToArray();
-		var cover = Array.FindLastIndex(children, Covers);
+		var cover = Array.FindLastIndex(children, c => Covers(c, x));
 		foreach (var child in children.Skip(Math.Max(cover, 0))) {
 			Show(child, path + "/" + child.name, depth + 1, x, shown);
 		}
 	}
 
-	static bool Covers(Transform t) {
+	static bool Covers(Transform t, float x) {
 		var image = t.GetComponent<Image>();
 		var group = t.GetComponent<CanvasGroup>();
 		var size = ((RectTransform)t).sizeDelta;
-		return t.gameObject.activeSelf && t.localPosition.x == 0f && image != null && image.color.a >= 1f
+		return t.gameObject.activeSelf && x + t.localPosition.x == 0f && image != null && image.color.a >= 1f
 			&& (group == null || group.alpha >= 1f) && size.x >= Width && size.y >= Height;
 	}
 
@@ -264,7 +268,8 @@ public sealed class Scene : IDisposable
 
 	/// <summary>
 	/// Fills each empty public field: assets and items get the field's name, scene objects are made
-	/// under parent with the component the field asks for (an Image for a plain GameObject).
+	/// under parent with the component the field asks for (an Image with a blank sprite of the
+	/// field's name for a plain GameObject).
 	/// </summary>
 	static void Fill(object target, Transform parent) {
 		foreach (var field in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
@@ -284,6 +289,7 @@ public sealed class Scene : IDisposable
 			}
 			else if (type == typeof(GameObject)) {
 				value = New(field.Name, parent, typeof(Image));
+				((GameObject)value).GetComponent<Image>().sprite = (Sprite)Asset(typeof(Sprite), field.Name);
 			}
 			else if (type == typeof(RectTransform)) {
 				value = New(field.Name, parent).transform;

@@ -139,12 +139,19 @@ public class JobTests : Play
 		Do("Stage1.OnClickShimi");
 		Talk();
 		Assert.Null(scene.Find("kuroshimi"));
-		Do("drop coinDef Stage1.OnDropbaba");
+		Do("drop coinDef Stage1.OnDropShimi");
+		Talk();
+		Do("StageScreenMgr.OnClickView 1");
+		Talk();
+		Do("Stage1.OnClickpanthu");
+		Talk();
+		Do("drop coinDef Stage1.OnDroppanthu");
 		Talk();
 
 		var retry = Do("StageScreenMgr.OnClickRetryBtn");
 		Assert.Contains("> seSource plays posiBtnSE", retry);
-		Assert.Contains("Canvas/stageScreen/Stage1", retry);
+		Assert.Contains("> bgmSource plays hanyouBGM", retry);
+		Assert.Contains("Canvas/stageScreen/Stage1/field/kuroshimi [kuroshimi]", retry);
 		Assert.DoesNotContain("endScreen", retry);
 		Assert.DoesNotContain("itemSlot", retry);
 		Assert.NotNull(scene.Find("kuroshimi"));
@@ -154,16 +161,21 @@ public class JobTests : Play
 	public void ViewChangePlaysTheIntroductionsOnce() {
 		FirstLaunchToStage1();
 		Assert.DoesNotContain("msgText", Do("StageScreenMgr.OnClickView 1"));
-		Do("StageScreenMgr.OnClickView 0", "Stage1.OnClickShimi");
+		Assert.Contains("Stage1/field/kuroshimi [kuroshimi]", Do("StageScreenMgr.OnClickView 0", "Stage1.OnClickShimi"));
 		Talk();
 		Do("drop coinDef Stage1.OnDropShimi");
-		Talk();
-		Assert.Contains("msgText \"こいつらが容疑者か。全員見事に怪しい・・・\"", Do("StageScreenMgr.OnClickView 1"));
+		Assert.DoesNotContain("hannnin", Talk());
+		var suspects = Do("StageScreenMgr.OnClickView 1");
+		Assert.Contains("msgText \"こいつらが容疑者か。全員見事に怪しい・・・\"", suspects);
+		Assert.Contains("Stage1/hannnin [hannnin]", suspects);
+		Assert.DoesNotContain("Stage1/field", suspects);
 		Talk();
 		Assert.DoesNotContain("msgText", Do("StageScreenMgr.OnClickView 0", "StageScreenMgr.OnClickView 1"));
 
-		AtStage(9);
-		Assert.Contains("msgText \"鬼が見張ってる、どうしようか･･･\"", Do("StageScreenMgr.OnClickView 1"));
+		Assert.DoesNotContain("akaoni", AtStage(9));
+		var guards = Do("StageScreenMgr.OnClickView 1");
+		Assert.Contains("msgText \"鬼が見張ってる、どうしようか･･･\"", guards);
+		Assert.Contains("Stage9/field/akaoni [akaoni]", guards);
 	}
 
 	static string Repository() {

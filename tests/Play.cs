@@ -59,12 +59,15 @@ public abstract class Play : IDisposable
 		Do(Next);
 	}
 
-	/// <summary>A later launch, every stage opened, then stage n from its button, with its start talked through.</summary>
-	protected void AtStage(int stageNumber) {
+	/// <summary>
+	/// A later launch, every stage opened, then stage n from its button, with its start talked
+	/// through; returns what the talk showed.
+	/// </summary>
+	protected string AtStage(int stageNumber) {
 		FirstLaunchToStage1();
 		Launch();
 		Do("TitleScreenMgr.EnableAllStages", "TitleScreenMgr.OnClickStartBtn", "click stageBtn" + stageNumber);
-		Talk();
+		return Talk();
 	}
 
 	protected static void AssertEnd(string title, string shown) {

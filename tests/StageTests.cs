@@ -17,7 +17,8 @@ public class StageTests : Play
 		AssertClear(Talk());
 		Assert.Equal(1, App.clearedStageNumber);
 
-		var select = Do("StageScreenMgr.OnClickTopBtn", "TitleScreenMgr.OnClickStartBtn");
+		Assert.Contains("> bgmSource plays hanyouBGM", Do("StageScreenMgr.OnClickTopBtn"));
+		var select = Do("TitleScreenMgr.OnClickStartBtn");
 		Assert.Contains("stageBtn2 (button)", select);
 		Assert.Contains("stageBtn3 (locked)", select);
 	}
@@ -81,15 +82,20 @@ public class StageTests : Play
 	}
 
 	[Fact]
-	public void Stage3ClearsWithTheJawAndEndsWithKibidangoToTheMonkey() {
+	public void Stage3ClearsWithTheJawSendsTheCrabsAwayWithThePersimmonAndEndsWithKibidangoToTheMonkey() {
 		AtStage(3);
 		Do("Stage3.OnClickago");
 		Talk();
 		Do("drop agoDef Stage3.OnDropago");
 		AssertClear(Talk());
 
-		Do("StageScreenMgr.OnClickRetryBtn");
+		Assert.Contains("Stage3/field/Kani [Kani]", Do("StageScreenMgr.OnClickRetryBtn") + Talk());
+		Do("Stage3.OnClickkani");
 		Talk();
+		Choose(0);
+		Do("drop kakiDef Stage3.OnDropkani");
+		var gone = Talk();
+		Assert.DoesNotContain("Kani", gone.Substring(gone.IndexOf("危なかった")));
 		Do("drop kibidangoDef Stage3.OnDropsaru");
 		AssertEnd("柿に倒れた桃太郎", Talk());
 	}
