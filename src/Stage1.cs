@@ -104,6 +104,11 @@ public class Stage1 : Stage {
 		houtyou.SetActive(true);
 		momo.SetActive(true);
 		kibidango2.SetActive(true);
+		hannnin.SetActive(false);
+		ika.SetActive(false);
+		panthu.SetActive(false);
+		sword.gameObject.SetActive(false);
+		Globals.SetAlpha(sword, 0f);
 	}
 	public void OnClickShimi() {
 		Novel(ClickShimi());

@@ -113,7 +113,7 @@ public class TitleScreenMgr : MonoBehaviour {
             yield return iconWWW;
             var tex = iconWWW.texture;
             // The sprite covers the whole texture, with a centred pivot.
-            var sprite = Sprite.Create(iconWWW.texture, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+            var sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             adTransform.GetComponent<Image>().sprite = sprite;
 
             // AddListener appends, so only the done flag keeps a repeated run from stacking a

@@ -155,6 +155,7 @@ public class JobTests : Play
 		Assert.DoesNotContain("endScreen", retry);
 		Assert.DoesNotContain("itemSlot", retry);
 		Assert.NotNull(scene.Find("kuroshimi"));
+		Assert.DoesNotContain("hannnin", Do("StageScreenMgr.OnClickView 1"));
 	}
 
 	[Fact]
