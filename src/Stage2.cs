@@ -29,7 +29,8 @@ public class Stage2 : Stage
 
 	public override void OnStart()
 	{
-		// Story flags go back to 0 on each start; the slime state is reset separately in OnEnable.
+		// Story flags go back to 0 and their reveals are undone on each start; the slime state is
+		// reset separately in OnEnable.
 		prinflg = 0;
 		tegamiflg = 0;
 		netyanflg = 0;
@@ -37,6 +38,10 @@ public class Stage2 : Stage
 		tanteiflg = 0;
 		kaiwaflg = 0;
 		kainushiflg = 0;
+		netyan.SetActive(false);
+		haha.SetActive(false);
+		tantei.SetActive(false);
+		gomibako.enabled = true;
 		// The player starts the stage holding kibidango.
 		Novel(Defo());
 	}

@@ -76,6 +76,8 @@ public class StageTests : Play
 		AssertEnd("連れて行かれた探偵", police);
 
 		Do("StageScreenMgr.OnClickRetryBtn");
+		Assert.DoesNotContain("Stage2/tantei", Talk());
+		Assert.Contains("プリンの容器", Do("click gomibako"));
 		Talk();
 		Do("Stage2.OnClickPoisonSlime PoisonSlime");
 		AssertEnd("熟女好きの変態", Talk());
