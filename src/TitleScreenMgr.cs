@@ -363,7 +363,7 @@ public class TitleScreenMgr : MonoBehaviour {
         App.instance.PlaySE(App.instance.posiBtnSE);
         
         var i = 0;
-        foreach (var e in System.Enum.GetValues(typeof(Ends.EndType))) {
+        foreach (Ends.EndType e in System.Enum.GetValues(typeof(Ends.EndType))) {
             // The first open creates one entry per EndType. Later opens reuse children by index,
             // so endsRoot must hold exactly those entries in enum order.
             Transform newEnd = initedEnds ? endsRoot.GetChild(i) : Instantiate(endPrefab);
@@ -375,9 +375,9 @@ public class TitleScreenMgr : MonoBehaviour {
             }
 
             // An end missing from endStatuses counts as not cleared.
-            bool isCleared = App.endStatuses.ContainsKey((Ends.EndType)e) && App.endStatuses[(Ends.EndType)e];
+            bool isCleared = App.endStatuses.ContainsKey(e) && App.endStatuses[e];
             if (isCleared) {
-                var title = App.instance.ends.Get((Ends.EndType)e).title;
+                var title = App.instance.ends.Get(e).title;
                 newEnd.Find("Text").GetComponent<Text>().text = title;
                 newEnd.GetComponent<CanvasGroup>().alpha = 1f;
             }
