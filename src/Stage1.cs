@@ -185,8 +185,8 @@ public class Stage1 : Stage {
 	private System.Collections.IEnumerator Dropzizi() {
 		// The knife is checked first, so holding it triggers the gag ending even when a peach is
 		// also held.
-		bool houtyouu = stageScreenMgr.UseItem(houtyouDef.itemName, false);
-		if (houtyouu) {//包丁を渡した時
+		bool houtyouUsed = stageScreenMgr.UseItem(houtyouDef.itemName, false);
+		if (houtyouUsed) {//包丁を渡した時
 			yield return Msg("うわぁ、何する気じゃ桃太郎", zyosyuKao, NewNovelScreenMgr.FaceType.Left);
 			yield return Msg("桃太郎がぐれたわ･･･", tanteiKao, NewNovelScreenMgr.FaceType.Left);
 			yield return Msg("桃太郎はきび団子探しのストレスでぐれましたとさ。", null, NewNovelScreenMgr.FaceType.None);
@@ -194,8 +194,8 @@ public class Stage1 : Stage {
 			yield break;
 		} else {
 			// The peach is consumed and traded for one kibidango.
-			bool momomo = stageScreenMgr.UseItem(momoDef.itemName, true);
-			if (momomo) {//桃を渡したら
+			bool momoUsed = stageScreenMgr.UseItem(momoDef.itemName, true);
+			if (momoUsed) {//桃を渡したら
 				yield return Msg("ありがとう！うまそうな桃じゃな。代わりにきびだんごをやろう", zyosyuKao, NewNovelScreenMgr.FaceType.Left);
 				yield return GetItem(kibidangoDef);
 				yield break;
@@ -209,8 +209,8 @@ public class Stage1 : Stage {
 	private System.Collections.IEnumerator Dropbaba() {
 		// The coin is checked before kibidango, so dropping a coin here always leads to the
 		// ending.
-		bool Oke = stageScreenMgr.UseItem(coinDef.itemName);
-		if (Oke) {//ばばにお金を渡すと怒る
+		bool coin = stageScreenMgr.UseItem(coinDef.itemName);
+		if (coin) {//ばばにお金を渡すと怒る
 			App.instance.PlaySE(App.instance.SE1);
 			yield return new WaitForSeconds(1);
 			yield return Msg("何するの！おばあさんの濡れスケ姿見ようとか桃太郎はレベルの高い変態だね！", tanteiKao, NewNovelScreenMgr.FaceType.Left);
@@ -218,8 +218,8 @@ public class Stage1 : Stage {
 			yield return stageScreenMgr.GoToEnd(Ends.EndType.SLIME_POISON);
 			yield break;
 		} else {
-			bool momomo = stageScreenMgr.UseItem(kibidangoDef.itemName, true);
-			if (momomo) {//きびだんごを渡す
+			bool dango = stageScreenMgr.UseItem(kibidangoDef.itemName, true);
+			if (dango) {//きびだんごを渡す
 				// Counts every kibidango given. After the third one, later gifts raise the count
 				// past 3 and no longer clear the stage.
 				dangoflg++;
@@ -238,8 +238,8 @@ public class Stage1 : Stage {
 		// The coin is consumed only when boughtDokukesi is set, so the first branch below runs
 		// without using up the coin.
 		bool consume = boughtDokukesi;
-		bool dokukesi = stageScreenMgr.UseItem(coinDef.itemName, consume);
-		if (dokukesi == false) {
+		bool coin = stageScreenMgr.UseItem(coinDef.itemName, consume);
+		if (coin == false) {
 			yield break;
 		}
 		if (!boughtDokukesi) {//一回目
@@ -427,8 +427,8 @@ public class Stage1 : Stage {
             yield break;
         }
         bool consume = boughtDokukesi;
-        bool dokukesi= stageScreenMgr.UseItem(coinDef.itemName, consume);
-        if (dokukesi == false) {
+        bool coin = stageScreenMgr.UseItem(coinDef.itemName, consume);
+        if (coin == false) {
             yield break;
         }
         if (!boughtDokukesi) {//一回目
@@ -451,8 +451,8 @@ public class Stage1 : Stage {
             yield break;
         }
         bool consume = boughtDokukesi;
-        var dokukesi = stageScreenMgr.UseItem(coinDef.itemName, consume);
-        if (dokukesi == false) {
+        var coin = stageScreenMgr.UseItem(coinDef.itemName, consume);
+        if (coin == false) {
             yield break;
         }
         if (!boughtDokukesi) {//一回目
@@ -474,8 +474,8 @@ public class Stage1 : Stage {
             yield break;
         }
         bool consume = boughtDokukesi;
-        var dokukesi = stageScreenMgr.UseItem(coinDef.itemName, consume);
-        if (dokukesi == false) {
+        var coin = stageScreenMgr.UseItem(coinDef.itemName, consume);
+        if (coin == false) {
             yield break;
         }
         // Only this suspect clears the stage. The other two lead to a wrong-accusation ending.

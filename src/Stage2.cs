@@ -59,20 +59,20 @@ public class Stage2 : Stage
 	void OnEnable()
 	{
 		slimeNum = 0;
-		var images = transform.GetChild(0);
-		for (var i = 0; i < images.childCount; i++) {
-			var image = images.GetChild(i);
-			image.gameObject.SetActive(true);
-			var img = image.GetComponent<Image>();
+		var root = transform.GetChild(0);
+		for (var i = 0; i < root.childCount; i++) {
+			var child = root.GetChild(i);
+			child.gameObject.SetActive(true);
+			var image = child.GetComponent<Image>();
 			// TapArea images are skipped so their alpha is not forced to 1.
-			if(img != null && img.name != "TapArea") {
-				Globals.SetAlpha(img, 1);
+			if(image != null && image.name != "TapArea") {
+				Globals.SetAlpha(image, 1);
 			}
 			// slimeNum counts PoisonSlime children under the first child; KillSlime compares
 			// beatenSlimeNum against it to detect the last slime.
-			if(image.name == "PoisonSlime") {
+			if(child.name == "PoisonSlime") {
 				slimeNum++;
-				image.GetComponent<Image>().sprite = normalSlimeSprite;
+				child.GetComponent<Image>().sprite = normalSlimeSprite;
 			}
 		}
 
@@ -192,9 +192,9 @@ public class Stage2 : Stage
 			yield break;
 		}
 
-		var Oyatu = stageScreenMgr.UseItem(oyatuDef.itemName, false);
+		var oyatu = stageScreenMgr.UseItem(oyatuDef.itemName, false);
 
-		if(Oyatu) {
+		if(oyatu) {
 			yield return Msg("これは、美味しそう！！仕方ない。仲間になってあげましょう！", bokuKao, NewNovelScreenMgr.FaceType.Left);
 			yield return Msg("こうして犬が桃太郎の仲間になりました、次はいったいどんな出会いが待っているのでしょう");
 			stageScreenMgr.StageClear();
@@ -350,8 +350,8 @@ public class Stage2 : Stage
 		// The pudding is consumed only when boughtDokukesi is set; otherwise UseItem is called
 		// with false and the player keeps it.
 		bool consume = boughtDokukesi;
-		var dokukesi = stageScreenMgr.UseItem(Purin.itemName, consume);
-		if (!dokukesi)
+		var purin = stageScreenMgr.UseItem(Purin.itemName, consume);
+		if (!purin)
 			yield break;
 
 		if (!boughtDokukesi)

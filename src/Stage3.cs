@@ -99,8 +99,8 @@ public class Stage3 : Stage {
         }
 
         // かきを渡す
-        var kakii = stageScreenMgr.UseItem(kakiDef.itemName, true);
-        if (kakii) {
+        var kaki = stageScreenMgr.UseItem(kakiDef.itemName, true);
+        if (kaki) {
             yield return Msg("おめぇ･･･それを一体どこで･･･", ninzyaKao, NewNovelScreenMgr.FaceType.Left);
             yield return Msg("かにからもらった", tanteiKao, NewNovelScreenMgr.FaceType.Right);
             yield return Msg("そうか･･･、蟹から話は聞いたか？", ninzyaKao, NewNovelScreenMgr.FaceType.Left);

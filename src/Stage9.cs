@@ -176,8 +176,8 @@ public class Stage9 : Stage {
     }
 
     IEnumerator Dropmidori() {
-        bool saru = stageScreenMgr.UseItem(kiziDef.itemName, false);
-        if (saru) {
+        bool kizi = stageScreenMgr.UseItem(kiziDef.itemName, false);
+        if (kizi) {
             yield return Msg("クケー！", kiziKao, NewNovelScreenMgr.FaceType.Left);
             midorioni.SetActive(false);
             midoriview = 1;
