@@ -149,7 +149,7 @@ public class TitleScreenMgr : MonoBehaviour {
 
         // Positions jump rather than tween, since the filter is faded over them next.
         titleScreen.anchoredPosition = new Vector2(-titleScreen.sizeDelta.x, 0f);
-        selectStageScreen.anchoredPosition = new Vector2(0f, 0f);
+        selectStageScreen.anchoredPosition = Vector2.zero;
 
         alphaFilter.SetActive(true);
 
